@@ -1,0 +1,47 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using Welririx.CDR;
+
+namespace Welririx.CDR.Project
+{
+	/// <summary>
+	/// Summary description for ProjValuationSetup.
+	/// </summary>
+	public class ProjValuationSetup : Welririx.UI.Web.Controls.Page
+	{
+		protected Welririx.UI.Web.Controls.Grid GDProjValuationSetup0;
+		protected Welririx.UI.Web.Controls.NavigationBar NBProjValuationSetup;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			HeaderTitle = "ProjectValuationDetailApplet";
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			HeaderTitle = "ProjectValuationDetailApplet";
+
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
