@@ -8,6 +8,7 @@ namespace Welririx.CDR.Project
         protected Welririx.UI.Web.Controls.EditBox EBBuildingArea;
         protected Welririx.UI.Web.Controls.EditBox EBUseGroup;
         protected Welririx.UI.Web.Controls.EditBox EBConstructionType;
+        protected Welririx.UI.Web.Controls.EditBox ebModifier;
         protected Welririx.UI.Web.Controls.EditBox EBMultiplier;
         protected Welririx.UI.Web.Controls.HTMLComments HTMLComments1;
         protected Welririx.UI.Web.Controls.GroupBox GroupBox5;

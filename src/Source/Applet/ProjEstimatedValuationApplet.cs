@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Utils;
 using Welririx.CDR;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -121,6 +120,7 @@ namespace Welririx.CDR.Project
 					}
 				}
 			}
+			res = InitView();
 			return res;
 		}
 

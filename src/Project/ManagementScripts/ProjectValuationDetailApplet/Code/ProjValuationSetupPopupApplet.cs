@@ -3,9 +3,7 @@ using Welririx.Core;
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.Web.Html;
 using Welririx.Core.Data;
-using Welririx.Xml;
 using Welririx.Search;
 
 namespace Welririx.CDR.Project
