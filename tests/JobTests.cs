@@ -114,7 +114,9 @@ namespace Welririx.CDR.Project.Tests
 		public void JobEstimationLookUpByApplicationType()
 		{
 			user.WithSetups().SaveEstimate("Smith");
-			user.Run("open ProjEstimatedValuationApplet", "set EstimatedValuation.Name Jones", "set EstimatedValuation.ApplicationType.ApplicationTypeKey 4", "do EstimatedValuationSave");
+			user.Run("open ProjEstimatedValuationApplet", "set EstimatedValuation.Name Jones", "set EstimatedValuation.ApplicationType.ApplicationTypeKey 3");
+			user.AddLine("R-3", "VB", "B", 10);
+			Assert.Contains("#3 for Jones", user.Run("do EstimatedValuationSave"));
 			user.Run("open ProjEstimatedValuationPopupApplet true 2", "search EstimatedValuation Name=");
 			Assert.Contains("Job Estimation Popup (ProjEstimatedValuationPopup.ascx)", user.Screen);
 			Assert.Contains("  EstimatedValuationKey=2 Name=Smith ", user.Screen);
