@@ -94,6 +94,8 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Contains(" CalculatedValuation=156500 BuildingArea=1210 ", user.Screen);
 			user.Run("do OnEstimatedValuationDetailUpdate 4", "set EstimatedValuationDetail.BuildingArea 20", "do OnAreaChange", "do OnEstimatedValuationDetailSave");
 			user.Run("delete GDProjEstimatedValuation0 2", "do OnEstimatedValuationDetailDelete");
+			Assert.Contains("text ebUnpaidFees: 495.00", user.Run("do OnEstimateFees"));
+			Assert.Contains("[ProjectApplet] Project Application", user.Run("close", "do OnStartApplication"));
 			user.Run("open ProjEstimatedValuationSearchApplet", "search EstimatedValuation Name=Smith Hall");
 			Assert.Contains("  EstimatedValuationKey=2 Name=Smith Hall ", user.Screen);
 			Assert.Contains(" CalculatedValuation=33000 BuildingArea=220 ", user.Screen);

@@ -98,7 +98,6 @@ namespace Welririx.UI.Web
 	public abstract class VisualApplet
 	{
 		internal Portal portal;
-		internal VisualApplet caller;
 		internal EventDelegate callback;
 		internal PageView view;
 		internal readonly List<PageView> modals = new List<PageView>();
@@ -226,7 +225,7 @@ namespace Welririx.UI.Web
 
 		public Result CallChildApplet(string name, EventDelegate callback, params object[] args)
 		{
-			return portal.Call(this, name, callback, args);
+			return portal.Call(name, callback, args);
 		}
 
 		public void ReturnToHomePage() { portal.EndAll(); }
@@ -237,7 +236,7 @@ namespace Welririx.UI.Web
 	public abstract class InfoViewerApplet : VisualApplet
 	{
 		public virtual Result InitView(object key) { return InitView(); }
-		protected void InitInfoViewer(object key, string compId) { SaveStateValue("InfoViewerKey", key); }
+		protected void InitInfoViewer(object key, string compId) { }   // the portal has no info-viewer frame to prepare
 	}
 }
 

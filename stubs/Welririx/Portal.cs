@@ -47,7 +47,7 @@ namespace Welririx.UI
 				{
 					case "open":
 						Type applet = ServerApplication.FindType("applet " + words[1], t => typeof(VisualApplet).IsAssignableFrom(t) && (t.FullName == words[1] || t.Name == words[1]));
-						last = Call(null, applet == null ? words[1] : applet.FullName, null, args);
+						last = Call(applet == null ? words[1] : applet.FullName, null, args);
 						break;
 					case "set":
 						Set(words[1], string.Join(" ", line.Trim().Split(new[] { ' ' }, 3).Skip(2)));
@@ -105,13 +105,12 @@ namespace Welririx.UI
 			return word;
 		}
 
-		/// <summary>Creates the applet by name, links it to its caller, sets its defaults and calls the InitView that fits.</summary>
-		internal Result Call(VisualApplet caller, string name, EventDelegate callback, object[] args)
+		/// <summary>Creates the applet by name over the active one, sets its defaults and calls the InitView that fits.</summary>
+		internal Result Call(string name, EventDelegate callback, object[] args)
 		{
 			VisualApplet applet = ServerApplication.NewComponent(name, null, null) as VisualApplet;
 			if (applet == null) return new Result(1, ResultSeverity.Error, "No applet " + name);
 			applet.portal = this;
-			applet.caller = caller;
 			applet.callback = callback;
 			applet.VContext.InstanceId = applet.GetType().Name + ++instances;
 			applet.VContext.Session = session;

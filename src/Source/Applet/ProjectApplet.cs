@@ -1,4 +1,3 @@
-using System;
 using Welririx.Core;
 using Welririx.UI.Web;
 
