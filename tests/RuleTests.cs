@@ -52,6 +52,9 @@ namespace Welririx.CDR.Project.Tests
 			user.Run("search ValuationSetup ValuationUseGroup.Code= ConstructionType.Code=II ValuationModifier.Code=");
 			Assert.Contains("  ValuationSetupKey=5 ", user.Screen);
 			Assert.DoesNotContain("ValuationSetupKey=4 ", user.Screen);
+			user.Run("search ValuationSetup ConstructionType.Code= ValuationUseGroup.Code=C");
+			Assert.Contains("  ValuationSetupKey=4 ", user.Screen);
+			Assert.DoesNotContain("ValuationSetupKey=5 ", user.Screen);
 		}
 
 		[Fact]

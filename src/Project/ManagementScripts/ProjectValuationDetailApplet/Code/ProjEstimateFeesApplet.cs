@@ -75,7 +75,10 @@ namespace Welririx.CDR.Project
             if(result.IsSuccess)
             {
                 IProjectApplication comp = (IProjectApplication)CompList.GetByID(m_Proj);
-                ((IComponent)comp).AutoLoad = false;
+                if (comp != null)
+                {
+                    ((IComponent)comp).AutoLoad = false;
+                }
             
                 int nKey = (int)GetStateValue("EstimatedValuationKey");            
 

@@ -46,7 +46,7 @@ namespace Welririx.CDR.Project
             {	// remove the first one if it is empty
                 wheres.RemoveAt(0);
             }
-            else if (wheres.Count > 0)
+            if (wheres.Count > 0)
             {
                 for (int iCount = 0; iCount < wheres.Count; iCount++)
                 {
