@@ -28,12 +28,12 @@ namespace Welririx.CDR.Project
 
         protected override Result SetDefaultValues()
         {
-            Result a = Result.Success;
+            Result success = Result.Success;
             try
             {
                 base.SaveStateValue("CurrentMode", "");
                 base.SaveStateValue("EstimatedValuationKey", 1);
-                a = base.SetDefaultValues();
+                success = base.SetDefaultValues();
                 if (base.CompList != null)
                 {
                     base.CompList.Clear();
@@ -48,35 +48,34 @@ namespace Welririx.CDR.Project
             {
                 base.OpenErrorBox(exception);
             }
-            return a;
+            return success;
         }
 
         public Result InitView(object objKey, object objEstKey, object objMode)
         {
-            Result exception = Result.Success;
+            Result success = Result.Success;
             try
             {
                 base.SaveStateValue("CurrentMode", objMode);
                 base.SaveStateValue("EstimatedValuationKey", objEstKey);
-                int num = (int) objKey;
-                string str = "";
-                str = objMode.ToString();
-                if ((num > 1) && (str == "Update"))
+                int key = (int) objKey;
+                string mode = objMode.ToString();
+                if ((key > 1) && (mode == "Update"))
                 {
-                    IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-                    byID.EstimatedValuationDetailKey = num;
-                    exception = byID.LoadByKey();
+                    IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+                    detail.EstimatedValuationDetailKey = key;
+                    success = detail.LoadByKey();
                 }
-                if (exception.IsSuccess)
+                if (success.IsSuccess)
                 {
-                    exception = base.OpenModalWindow(this.PageUrl, 600, 0x218, "Job Estimation Detail");
+                    success = base.OpenModalWindow(this.PageUrl, 600, 536, "Job Estimation Detail");
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                base.OpenErrorBox(exception2);
+                base.OpenErrorBox(exception);
             }
-            return exception;
+            return success;
         }
 
         protected override Result InitialLoad()
@@ -96,24 +95,24 @@ namespace Welririx.CDR.Project
         public Result OnEstimatedValuationDetailSave()
         {
             Result success = Result.Success;
-            IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-            if ((byID != null) && base.ValidatePageControls())
+            IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+            if ((detail != null) && base.ValidatePageControls())
             {
-                string str = (string) base.GetStateValue("CurrentMode");
-                int num = (int) base.GetStateValue("EstimatedValuationKey");
-                byID.EstimatedValuation.EstimatedValuationKey = num;
-                if (str == "Add")
+                string mode = (string) base.GetStateValue("CurrentMode");
+                int estimateKey = (int) base.GetStateValue("EstimatedValuationKey");
+                detail.EstimatedValuation.EstimatedValuationKey = estimateKey;
+                if (mode == "Add")
                 {
-                    success = byID.AddEstimatedValuationDetail();
+                    success = detail.AddEstimatedValuationDetail();
                 }
                 else
                 {
-                    success = byID.UpdateEstimatedValuationDetail();
+                    success = detail.UpdateEstimatedValuationDetail();
                 }
                 if (success.IsSuccess)
                 {
                     base.CompList.Clear();
-                    success = base.CloseModalView(true, new object[] { true });
+                    success = base.CloseModalView(true, true);
                 }
             }
             return success;
@@ -121,15 +120,13 @@ namespace Welririx.CDR.Project
 
         public Result OnCloseEstimatedValuationDetail()
         {
-            Result success = Result.Success;
             base.CompList.Clear();
-            return base.CloseModalView(true, new object[] { false });
+            return base.CloseModalView(true, false);
         }
 
         public Result OnValuationSetupPopup()
         {
-            Result success = Result.Success;
-            return base.CallChildApplet("Welririx.CDR.Project.ProjValuationSetupPopupApplet", new EventDelegate(this.EstimatedValuationDetailSetupPopupClosed), new object[] { true });
+            return base.CallChildApplet("Welririx.CDR.Project.ProjValuationSetupPopupApplet", new EventDelegate(this.EstimatedValuationDetailSetupPopupClosed), true);
         }
 
         public Result EstimatedValuationDetailSetupPopupClosed(params object[] val)
@@ -137,8 +134,8 @@ namespace Welririx.CDR.Project
             if (((val != null) && (val.Length > 0)) && (val[0] is GridState))
             {
                 GridState state = val[0] as GridState;
-                IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-                if ((byID != null) && (state.SelectedRows.Count > 0))
+                IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+                if ((detail != null) && (state.SelectedRows.Count > 0))
                 {
                     foreach (GridState.GridRow row in state.SelectedRows)
                     {
@@ -146,11 +143,11 @@ namespace Welririx.CDR.Project
                         {
                             if ((cell.Column.ID != null) && (cell.Column.Bind.CompareTo("ValuationSetup.ValuationSetupKey") == 0))
                             {
-                                int num = int.Parse(cell.Value.ToString());
-                                if (num > 1)
+                                int valuationSetupKey = int.Parse(cell.Value.ToString());
+                                if (valuationSetupKey > 1)
                                 {
-                                    byID.ValuationSetup.ValuationSetupKey = num;
-                                    byID.ValuationSetup.LoadByKey();
+                                    detail.ValuationSetup.ValuationSetupKey = valuationSetupKey;
+                                    detail.ValuationSetup.LoadByKey();
                                 }
                             }
                         }
@@ -166,10 +163,10 @@ namespace Welririx.CDR.Project
             bool blnValuationSetupInfoValid = this.IsValuationSetupInfoValid();
             if (!blnValuationSetupInfoValid)
             {
-                IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-                if (byID != null)
+                IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+                if (detail != null)
                 {
-                    byID.CalculatedValuation = 0.0M;
+                    detail.CalculatedValuation = 0.0M;
                 }
             }
             else
@@ -182,28 +179,28 @@ namespace Welririx.CDR.Project
         public Result OnAreaChange()
         {
             Result success = Result.Success;
-            IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-            if (byID != null)
+            IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+            if (detail != null)
             {
-                if (byID.ValuationSetup.UseSquareFootage)
+                if (detail.ValuationSetup.UseSquareFootage)
                 {
-                    byID.CalculatedValuation = ((decimal) byID.ValuationSetup.Multiplier) * ((decimal) byID.BuildingArea) * ((decimal) byID.ValuationSetup.ValuationModifier.ValuationModifier);
+                    detail.CalculatedValuation = detail.ValuationSetup.Multiplier * ((decimal) detail.BuildingArea) * detail.ValuationSetup.ValuationModifier.ValuationModifier;
                 }
                 else
                 {
-                    byID.CalculatedValuation = 0.0M;
+                    detail.CalculatedValuation = 0.0M;
                 }
             }
             else
             {
-                byID.CalculatedValuation = 0.0M;
+                detail.CalculatedValuation = 0.0M;
             }
             return success;
         }
 
         private bool IsValuationSetupInfoValid()
         {
-            bool flag = false;
+            bool isValid = false;
             string strPropertyType = "";
             string strConstructionType = "";
             string strValuationModifier = "";
@@ -219,16 +216,16 @@ namespace Welririx.CDR.Project
                 Result result = comp.LoadByID();
                 if (result.IsSuccess && (!result.IsNoDataFound))
                 {
-                    IEstimatedValuationDetail byID = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
-                    if (byID != null)
+                    IEstimatedValuationDetail detail = (IEstimatedValuationDetail) base.CompList.GetByID("EstimatedValuationDetail");
+                    if (detail != null)
                     {
-                        flag = true;
-                        byID.ValuationSetup.ValuationSetupKey = comp.ValuationSetupKey;
-                        byID.ValuationSetup.LoadByKey();
+                        isValid = true;
+                        detail.ValuationSetup.ValuationSetupKey = comp.ValuationSetupKey;
+                        detail.ValuationSetup.LoadByKey();
                     }
                 }
             }
-            return flag;
+            return isValid;
         }
     }
 }

@@ -50,10 +50,10 @@ namespace Welririx.CDR.Project
                 }
                 if (base.CompList.GetByID("EstimatedValuationDetail") == null)
                 {
-                    IEstimatedValuationDetail detail2 = (IEstimatedValuationDetail) ServerApplication.NewComponent("Welririx.CDR.Project.EstimatedValuationDetail", null, base.CurrentUser);
-                    if (detail2 != null)
+                    IEstimatedValuationDetail detail = (IEstimatedValuationDetail) ServerApplication.NewComponent("Welririx.CDR.Project.EstimatedValuationDetail", null, base.CurrentUser);
+                    if (detail != null)
                     {
-                        base.CompList.Add(detail2, "EstimatedValuationDetail");
+                        base.CompList.Add(detail, "EstimatedValuationDetail");
                     }
                 }
             }
@@ -62,26 +62,23 @@ namespace Welririx.CDR.Project
 
         public override Result InitView()
         {
-            Result success = Result.Success;
-            return base.OpenWindow(this.PageUrl, 800, 0x268);
+            return base.OpenWindow(this.PageUrl, 800, 616);
         }
 
         protected override Result InitialLoad()
         {
-            Result success = Result.Success;
             return base.InitialLoad();
         }
 
         public override Result InitView(object objKey)
         {
-            Result success = Result.Success;
             base.InitInfoViewer(objKey, "EstimatedValuation");
-            int num = (int) objKey;
-            IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
-            if (byID != null)
+            int key = (int) objKey;
+            IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+            if (estimate != null)
             {
-                byID.EstimatedValuationKey = num;
-                success = byID.LoadByKey();
+                estimate.EstimatedValuationKey = key;
+                estimate.LoadByKey();
             }
             return this.InitView();
         }
@@ -92,10 +89,10 @@ namespace Welririx.CDR.Project
             if (base.ValidatePageControls())
             {
 
-                IEstimatedValuation byID = (IEstimatedValuation)base.CompList.GetByID("EstimatedValuation");
-                if(byID != null)
+                IEstimatedValuation estimate = (IEstimatedValuation)base.CompList.GetByID("EstimatedValuation");
+                if(estimate != null)
                 {
-                    success = byID.UpdateEstimatedValuation(false, 0, null);
+                    success = estimate.UpdateEstimatedValuation(false, 0, null);
                     if (success.IsSuccess)
                     {
                         success = base.Page.AddCommand(new CmdUpdateRecordSuccess());
@@ -108,10 +105,10 @@ namespace Welririx.CDR.Project
         public Result OnEstimateFees()
         {
             Result success = Result.Success;
-            IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
-            if ((byID != null) && (byID.EstimatedValuationKey > 1))
+            IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+            if ((estimate != null) && (estimate.EstimatedValuationKey > 1))
             {
-                success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimateFeesApplet", null, new object[] { true, byID.EstimatedValuationKey });
+                success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimateFeesApplet", null, true, estimate.EstimatedValuationKey);
             }
             return success;
         }
@@ -119,15 +116,15 @@ namespace Welririx.CDR.Project
         public Result OnStartApplication()
         {
             Result success = Result.Success;
-            IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+            IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
             IProjectApplication application = ServerApplication.NewComponent<IProjectApplication>();
             IPlanCopyCollection planCopyCollection = ServerApplication.NewComponent<IPlanCopyCollection>();
 
-            if ((application != null) && (byID != null) && (planCopyCollection != null))
+            if ((application != null) && (estimate != null) && (planCopyCollection != null))
             {
-                application.ApplicationType = byID.ApplicationType;
-                byID.CopyEstimatedValuationDetails(application);
-                success = base.CallChildApplet("Welririx.CDR.Project.ProjectApplet", null, new object[] { application, byID.EstimatedValuationKey, planCopyCollection });
+                application.ApplicationType = estimate.ApplicationType;
+                estimate.CopyEstimatedValuationDetails(application);
+                success = base.CallChildApplet("Welririx.CDR.Project.ProjectApplet", null, application, estimate.EstimatedValuationKey, planCopyCollection);
             }
             return success;
         }
@@ -137,10 +134,10 @@ namespace Welririx.CDR.Project
             Result success = Result.Success;
             try
             {
-                IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
-                if (byID != null)
+                IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+                if (estimate != null)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimatedValuationDetailApplet", new EventDelegate(this.LoadEstimatedValuationDetail), new object[] { 1, byID.EstimatedValuationKey, "Add" });
+                    success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimatedValuationDetailApplet", new EventDelegate(this.LoadEstimatedValuationDetail), 1, estimate.EstimatedValuationKey, "Add");
                 }
             }
             catch (Exception exception)
@@ -155,10 +152,10 @@ namespace Welririx.CDR.Project
             Result success = Result.Success;
             try
             {
-                IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
-                if (byID != null)
+                IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+                if (estimate != null)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimatedValuationDetailApplet", new EventDelegate(this.LoadEstimatedValuationDetail), new object[] { key, byID.EstimatedValuationKey, "Update" });
+                    success = base.CallChildApplet("Welririx.CDR.Project.ProjEstimatedValuationDetailApplet", new EventDelegate(this.LoadEstimatedValuationDetail), key, estimate.EstimatedValuationKey, "Update");
                 }
             }
             catch (Exception exception)
@@ -171,25 +168,25 @@ namespace Welririx.CDR.Project
         public Result OnEstimatedValuationDetailDelete()
         {
             Result result = Result.Success;
-            IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+            IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
             GridState grid = (GridState) base.GetControlValueContaining("GDProjEstimatedValuation0");
             if ((grid == null) || (grid.DeletedKeys.Count == 0))
             {
-                return new Result(100L, ResultSeverity.Error, "Could not find grid or grids deleted keys in control list");
+                return new Result(100, ResultSeverity.Error, "Could not find grid or grids deleted keys in control list");
             }
-            if (byID != null)
+            if (estimate != null)
             {
-                int num = int.Parse(grid.DeletedKeys[0].ToString());
-                if ((num > 1) && byID.IsLoaded)
+                int deletedKey = int.Parse(grid.DeletedKeys[0].ToString());
+                if ((deletedKey > 1) && estimate.IsLoaded)
                 {
-                    IEstimatedValuationDetail detail2 = (IEstimatedValuationDetail) ServerApplication.NewComponent("Welririx.CDR.Project.EstimatedValuationDetail", null, base.CurrentUser);
-                    if (detail2 != null)
+                    IEstimatedValuationDetail detail = (IEstimatedValuationDetail) ServerApplication.NewComponent("Welririx.CDR.Project.EstimatedValuationDetail", null, base.CurrentUser);
+                    if (detail != null)
                     {
-                        detail2.EstimatedValuationDetailKey = num;
-                        result = detail2.DeleteEstimatedValuationDetail();
+                        detail.EstimatedValuationDetailKey = deletedKey;
+                        result = detail.DeleteEstimatedValuationDetail();
                         if (result.IsSuccess)
                         {
-                            result = result + this.LoadEstimatedValuationDetail(new object[] { true });
+                            result += this.LoadEstimatedValuationDetail(true);
                         }
                     }
                 }
@@ -212,22 +209,22 @@ namespace Welririx.CDR.Project
                     }
                 }
             }
-            IEstimatedValuation byID = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
-            if (byID != null)
+            IEstimatedValuation estimate = (IEstimatedValuation) base.CompList.GetByID("EstimatedValuation");
+            if (estimate != null)
             {
-                byID.CalculatedValuation = 0.0M;
-                byID.BuildingArea = 0.0;
-                byID.EstimatedValuationDetails.Load();
-                foreach (IEstimatedValuationDetail estimatedValuationDetail in byID.EstimatedValuationDetails)
+                estimate.CalculatedValuation = 0.0M;
+                estimate.BuildingArea = 0.0;
+                estimate.EstimatedValuationDetails.Load();
+                foreach (IEstimatedValuationDetail estimatedValuationDetail in estimate.EstimatedValuationDetails)
                 {
-                    byID.CalculatedValuation += estimatedValuationDetail.CalculatedValuation;
+                    estimate.CalculatedValuation += estimatedValuationDetail.CalculatedValuation;
                     if (estimatedValuationDetail.ValuationSetup.UseSquareFootage)
                     {
-                        byID.BuildingArea += estimatedValuationDetail.BuildingArea;
+                        estimate.BuildingArea += estimatedValuationDetail.BuildingArea;
                     }
                 }
 
-                success = byID.UpdateEstimatedValuation(false, 0, null);
+                success = estimate.UpdateEstimatedValuation(false, 0, null);
             }
             return success;
         }

@@ -30,7 +30,7 @@ namespace Welririx.CDR.Project
         protected override Result PerformSearch(DBOperativeCollection wheres, bool substitute)
         {
             Result success = Result.Success;
-            int num = (int) base.VContext.Session[this.SessionApplTypeKey];
+            int nProjApplTypeKey = (int) base.VContext.Session[this.SessionApplTypeKey];
             if (wheres == null)
             {
                 wheres = new DBOperativeCollection();
@@ -41,7 +41,7 @@ namespace Welririx.CDR.Project
             }
             if (wheres != null)
             {
-                wheres.Add(new IDOperativeByCommonID("CDR.Project", "EstimatedValuation.ApplicationType.ApplicationTypeKey", ComparisonOperator.Equal, num));
+                wheres.Add(new IDOperativeByCommonID("CDR.Project", "EstimatedValuation.ApplicationType.ApplicationTypeKey", ComparisonOperator.Equal, nProjApplTypeKey));
                 success = base.PerformSearch(wheres, substitute);
             }
             return success;
