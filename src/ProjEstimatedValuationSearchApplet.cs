@@ -59,10 +59,10 @@ namespace Welririx.CDR.Project
                     string page = (string)GetStateValue("CurrentPage");
                     if (page.CompareTo("ProjEstimatedValuationDeleteConfirm.aspx") == 0)
                     {
-                        int nag = (int)GetStateValue("DeletedKey");
+                        int nDeletedKey = (int)GetStateValue("DeletedKey");
 
                         TextButton confirmDelete = (TextButton)this.FindControl("tbEstDeleteConfirm");
-                        if ((confirmDelete != null) && (nag > 1))
+                        if ((confirmDelete != null) && (nDeletedKey > 1))
                         {
                             string deleteEstimatedValuation = "  Delete selected estimated valuation?";
                             confirmDelete.Text = deleteEstimatedValuation;
@@ -85,10 +85,10 @@ namespace Welririx.CDR.Project
         {
             Result result = Result.Success;
             
-            int nag = GetEstimatedValuationKey();
-            if (nag > 1)
+            int nSelectedKey = GetEstimatedValuationKey();
+            if (nSelectedKey > 1)
             {
-                SaveStateValue("DeletedKey", nag);
+                SaveStateValue("DeletedKey", nSelectedKey);
                 SaveStateValue("CurrentPage", "ProjEstimatedValuationDeleteConfirm.aspx");
                 result = OpenModalWindow(PagePath + "/ProjEstimatedValuationDeleteConfirm.aspx", 400, 236, "Job Estimation Delete Confirm");
             }
@@ -112,11 +112,11 @@ namespace Welririx.CDR.Project
 
             try
             {
-                int nag = (int)GetStateValue("DeletedKey");
+                int nDeletedKey = (int)GetStateValue("DeletedKey");
 
-                if (nag > 1)
+                if (nDeletedKey > 1)
                 {
-                    result = DoEstimatedValuationDelete(nag);
+                    result = DoEstimatedValuationDelete(nDeletedKey);
                 }
 
                 if (result.IsSuccess)

@@ -20,7 +20,7 @@ namespace Welririx.CDR.Project
         #region Constants
         private const string m_ValuationSetups = "ValuationSetups";
         private const string m_ValuationSetup = "ValuationSetup";
-        #endregion Const
+        #endregion Constants
 
 		public ProjValuationSetupApplet()
 		{}
@@ -93,7 +93,7 @@ namespace Welririx.CDR.Project
 		#endregion InitView()
 
 
-        #region LoadEstimatedValuationCollection
+        #region InitialLoad
 		protected override Result InitialLoad()
 		{
 			Result result = Result.Success;
@@ -116,7 +116,7 @@ namespace Welririx.CDR.Project
 			
 			return result;
 		}
-		#endregion LoadEstimatedValuationCollection
+		#endregion InitialLoad
 
 
         //=================================================================================
@@ -183,7 +183,7 @@ namespace Welririx.CDR.Project
 
             if(ValidatePageControls())
             {
-                string pageName = (string)GetStateValue("CurrentAction");
+                string action = (string)GetStateValue("CurrentAction");
 
                 // first, check to see if the code was changed and reflect the change back before saving
                 IValuationSetup checkComp = (IValuationSetup)ServerApplication.NewComponent("Welririx.CDR.ValuationSetup", null, CurrentUser);
@@ -195,7 +195,7 @@ namespace Welririx.CDR.Project
                     
                     result = checkComp.LoadByID();
 
-                    if (pageName.ToUpper() == "ADD")
+                    if (action.ToUpper() == "ADD")
                     {
                         if (result.IsSuccess &&  result != Result.NoDataFound)
                         {
@@ -203,7 +203,7 @@ namespace Welririx.CDR.Project
                             return result;
                         }
                     }
-                    else if (pageName.ToUpper() == "UPDATE")
+                    else if (action.ToUpper() == "UPDATE")
                     {
                         if (result.IsSuccess &&  result != Result.NoDataFound)
                         {   
@@ -220,7 +220,7 @@ namespace Welririx.CDR.Project
                 // now that we've ensured that the code might be changed, do the save
                 if (result.IsSuccess)
                 {
-                    if (pageName.ToUpper() == "ADD")
+                    if (action.ToUpper() == "ADD")
                     {
                         result = comp.AddValuationSetup();
                     }
@@ -252,13 +252,13 @@ namespace Welririx.CDR.Project
                     "Could not find grid or grids deleted keys in control list");
             }
 
-            int nag = int.Parse(grid.DeletedKeys[0].ToString());
-            if (nag > 1)
+            int deletedKey = int.Parse(grid.DeletedKeys[0].ToString());
+            if (deletedKey > 1)
             {
                 IValuationSetup comp = (IValuationSetup)ServerApplication.NewComponent("Welririx.CDR.ValuationSetup", null, CurrentUser);
                 if(comp != null)
                 {
-                    comp.ValuationSetupKey = nag;
+                    comp.ValuationSetupKey = deletedKey;
                     result = comp.LoadByKey();
 
                     if (result.IsSuccess)
