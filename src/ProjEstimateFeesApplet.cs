@@ -51,7 +51,7 @@ namespace Welririx.CDR.Project
                     IProjectApplication obj = (IProjectApplication)ServerApplication.NewComponent("Welririx.CDR.Project.ProjectApplication", null, base.CurrentUser);
                     if(obj != null)
                     {
-                        ((IComponent)obj).AutoLoad = false;
+                        obj.AutoLoad = false;
                         CompList.Add(obj, m_Proj);
                     }
                 }
@@ -77,7 +77,7 @@ namespace Welririx.CDR.Project
                 IProjectApplication comp = (IProjectApplication)CompList.GetByID(m_Proj);
                 if (comp != null)
                 {
-                    ((IComponent)comp).AutoLoad = false;
+                    comp.AutoLoad = false;
                 }
             
                 int nKey = (int)GetStateValue("EstimatedValuationKey");            
@@ -108,7 +108,7 @@ namespace Welririx.CDR.Project
                                     obj.Multiplier = estValDetail.ValuationSetup.Multiplier;
 
                                     // this added object will be used to calculate the valuation later
-                                    ((IProjectApplicationBase)comp).Valuations.Add(obj);
+                                    comp.Valuations.Add(obj);
                                 }//foreach
                             }//if
                         }//if

@@ -136,21 +136,21 @@ namespace Welririx.CDR.Project
 					string sPage = (string) currentPage;
 					if (sPage.CompareTo ("ProjEstimatedValuationAfterSave.aspx") == 0)
 					{
-						IEstimatedValuation listEV = (IEstimatedValuation) CompList.GetByID(m_EstimatedValuation);
-						if ( listEV != null )
+						IEstimatedValuation savedEV = (IEstimatedValuation) CompList.GetByID(m_EstimatedValuation);
+						if ( savedEV != null )
 						{
-							Label ebvalNumber = null;
-							Label ebvalNumberValue = null;
+							Label lbName = null;
+							Label lbMessage = null;
 							Welririx.UI.Web.Controls.TextTemplate ttTitle1 = (Welririx.UI.Web.Controls.TextTemplate) FindControl("ttTitle");
 							if (ttTitle1 != null)
 							{
-								ebvalNumberValue = ttTitle1.Labels[0];
-								ebvalNumber = ttTitle1.Labels[1];
+								lbMessage = ttTitle1.Labels[0];
+								lbName = ttTitle1.Labels[1];
 							}
-							if ( ebvalNumber != null && ebvalNumberValue != null)
+							if ( lbName != null && lbMessage != null)
 							{
-								ebvalNumberValue.Text = "Successfully added job estimation #" + listEV.EstimatedValuationKey + " for " ;		
-								ebvalNumber.Text = listEV.Name;		
+								lbMessage.Text = "Successfully added job estimation #" + savedEV.EstimatedValuationKey + " for " ;		
+								lbName.Text = savedEV.Name;		
 
 							}
 							else
@@ -504,7 +504,7 @@ namespace Welririx.CDR.Project
 			{
 				if (EVD1.ValuationSetup.UseSquareFootage)
 				{
-					EVD1.CalculatedValuation = (decimal) EVD1.ValuationSetup.Multiplier * (decimal) EVD1.BuildingArea * (decimal) EVD1.ValuationSetup.ValuationModifier.ValuationModifier;
+					EVD1.CalculatedValuation = EVD1.ValuationSetup.Multiplier * (decimal) EVD1.BuildingArea * EVD1.ValuationSetup.ValuationModifier.ValuationModifier;
 				}
 				else
 				{
